@@ -3,7 +3,6 @@ using UnityEngine.Advertisements;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Facebook.MiniJSON;
 using Facebook;
 using SimpleJSON;
 
@@ -337,6 +336,7 @@ public class GameController : MonoBehaviour
 			if (stage == 4)
 			{
 				stage = 0;
+				round ++;
 				roundList = GameParams.round1;
 				CarParams.MAX_SPEED ++;
 			}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.Advertisements;
 using System.Collections.Generic;
 using System;
