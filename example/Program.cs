@@ -22,7 +22,7 @@ public static class Program
 		"rewardNoticeObj rewardNoticeBorder rewardNoticeText"
 	};
 	static string[] RACE_HIDDEN = {
-		"pauseLayer", "rewardLayer", "rewardNoticeObj", "one2two", "two2three", "three2four", "four2one",
+		"pauseLayer", "noticeObj", "rewardLayer", "rewardNoticeObj", "one2two", "two2three", "three2four", "four2one",
 		"two1", "two2", "three1", "three2", "four1", "four2", "superman", "supermanText"
 	};
 

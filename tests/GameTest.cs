@@ -9,15 +9,15 @@ using Xunit;
 // The engine's state is static, so the tests run one at a time.
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// Each test is a run of the example from its start, with its saved values in a file of its own.
+// Each test is a run of the example from its start, with its saved values in a folder of its own.
 public abstract class GameTest : IDisposable
 {
 	protected StringWriter output = new StringWriter ();
-	string prefs = Path.GetTempFileName ();
+	DirectoryInfo prefs = Directory.CreateTempSubdirectory ("prefs");
 
 	protected GameTest ()
 	{
-		Environment.SetEnvironmentVariable ("PLAYERPREFS_FILE", prefs);
+		Environment.SetEnvironmentVariable ("PLAYERPREFS_FILE", Path.Combine (prefs.FullName, ".playerprefs"));
 		foreach (string setting in new[] { "FB_ACCOUNT", "FB_FRIENDS", "ADS_RESULT" })
 			Environment.SetEnvironmentVariable (setting, null);
 		Console.SetOut (output);
@@ -73,6 +73,6 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose ()
 	{
-		File.Delete (prefs);
+		prefs.Delete (true);
 	}
 }
