@@ -238,12 +238,9 @@ namespace UnityEngine
 		public static Color white { get { return new Color (1, 1, 1); } }
 	}
 
-	public class Collider2D : Behaviour
+	public abstract class Collider2D : Behaviour
 	{
-		public virtual bool OverlapPoint (Vector2 point)
-		{
-			return false;
-		}
+		public abstract bool OverlapPoint (Vector2 point);
 	}
 
 	public class BoxCollider2D : Collider2D
@@ -530,11 +527,21 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 
 			foreach (MonoBehaviour script in Scripts ())
-				if (!script.awoken && (script.awoken = true))
+			{
+				if (!script.awoken)
+				{
+					script.awoken = true;
 					Call (script, "Awake");
+				}
+			}
 			foreach (MonoBehaviour script in Scripts ())
-				if (!script.started && (script.started = true))
+			{
+				if (!script.started)
+				{
+					script.started = true;
 					Call (script, "Start");
+				}
+			}
 			foreach (MonoBehaviour script in Scripts ())
 				if (script.gameObject != null)
 					Call (script, "Update");
