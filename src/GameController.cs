@@ -802,13 +802,9 @@ public class GameController : MonoBehaviour
 		else
 		{
 			if (petrolLowSound.isPlaying)
-			{
 				petrolLowSound.Stop();
 
-				// The colour goes back to white only when the sound was playing. This assumes the
-				// two always change together.
-				timeText.GetComponent<TextMesh> ().color = Color.white;
-			}
+			timeText.GetComponent<TextMesh> ().color = Color.white;
 		}
 	}
 

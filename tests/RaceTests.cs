@@ -289,6 +289,7 @@ public class RaceTests : GameTest
 		Do ("wait 1.1");
 		Assert.InRange (GameParams.seconds, 33, 34);
 		Assert.Equal ("" + GameParams.seconds, Text ("timeText"));
+		Assert.Equal (Color.white, Obj ("timeText").GetComponent<TextMesh> ().color);
 	}
 
 	[Fact]
