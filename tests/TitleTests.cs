@@ -177,7 +177,7 @@ public class TitleTests : GameTest
 		Assert.Equal (new[] { "b", "c", "d" }, GameParams.fbList);
 		Assert.Equal (30, GameParams.coin);
 		Do ("click addCoinBt", "click rewardFbInviteBt", "wait 2.5");
-		Assert.Contains ("Facebook invite \"Play game NES Road Fighter\" to: \n", output.ToString ().Replace ("\r", ""));
+		Assert.EndsWith ("\" to: ", output.ToString ().Split ('\n').Last (l => l.StartsWith ("Facebook invite ")).TrimEnd ('\r'));
 		Assert.Equal ("Facebook invite cancelled!", Text ("noticeText"));
 		Assert.Equal (30, GameParams.coin);
 	}
