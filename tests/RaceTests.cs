@@ -51,6 +51,8 @@ public class RaceTests : GameTest
 	public void EachStageComesInThroughItsTransitionAndTheLoopGetsHarder ()
 	{
 		GameController game = Race ();
+		// The car is kept below the traffic, so that no crash slows the road down.
+		Obj ("player").transform.localPosition = new Vector3 (0, -50, -1);
 		Do ("wait 4");
 		GameParams.S = GameParams.S_TO_PASS + 1;
 		Do ("wait 0.5");
