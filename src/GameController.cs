@@ -267,6 +267,7 @@ public class GameController : MonoBehaviour
 					}
 				}
 			}
+			selectedObj = null;
 		}
 	}
 

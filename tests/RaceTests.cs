@@ -247,6 +247,22 @@ public class RaceTests : GameTest
 		Assert.Equal (fuel, GameParams.seconds);
 		Assert.Equal (s, GameParams.S);
 
+		// A press that slips off a button is dropped: a later press elsewhere released on it fires nothing.
+		void Touch (Vector3 at, bool down)
+		{
+			float unit = Screen.height / (2 * Camera.main.orthographicSize);
+			Input.mousePosition = new Vector3 (at.x * unit + Screen.width / 2f, at.y * unit + Screen.height / 2f, 0);
+			Input.mouseDown = down;
+			Input.mouseUp = !down;
+			Engine.Frame ();
+		}
+		Vector3 continueAt = Obj ("continueBt").transform.position, empty = new Vector3 (0, -5, 0);
+		Touch (continueAt, true);
+		Touch (empty, false);
+		Touch (empty, true);
+		Touch (continueAt, false);
+		Assert.True (Shows ("pauseLayer"));
+
 		Do ("click addCoinBt", "back");
 		Assert.False (Shows ("rewardLayer"));
 		Assert.True (Shows ("pauseLayer"));
