@@ -186,7 +186,7 @@ public static class Program
 		Engine.Frame ();
 	}
 
-	static Vector3 ToScreen (Vector3 world)
+	public static Vector3 ToScreen (Vector3 world)
 	{
 		float unit = Screen.height / (2 * Camera.main.orthographicSize);
 		return new Vector3 (world.x * unit + Screen.width / 2f, world.y * unit + Screen.height / 2f, 0);

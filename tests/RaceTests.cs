@@ -250,8 +250,7 @@ public class RaceTests : GameTest
 		// A press that slips off a button is dropped: a later press elsewhere released on it fires nothing.
 		void Touch (Vector3 at, bool down)
 		{
-			float unit = Screen.height / (2 * Camera.main.orthographicSize);
-			Input.mousePosition = new Vector3 (at.x * unit + Screen.width / 2f, at.y * unit + Screen.height / 2f, 0);
+			Input.mousePosition = Program.ToScreen (at);
 			Input.mouseDown = down;
 			Input.mouseUp = !down;
 			Engine.Frame ();
