@@ -313,13 +313,13 @@ public class GameController : MonoBehaviour
 				rangeX = new Vector2(-0.57f, 1.45f);
 
 			Vector3 targetPos1 = new Vector3 (UnityEngine.Random.Range (rangeX.x, rangeX.y), lastEnemy.transform.localPosition.y + yDistance1, -2);
-			GameObject fishStandCar = enemys[RandomEnemy()];
-			lastEnemy = Instantiate (fishStandCar, targetPos1, fishStandCar.transform.rotation) as GameObject;
+			GameObject enemyPrefab1 = enemys[RandomEnemy()];
+			lastEnemy = Instantiate (enemyPrefab1, targetPos1, enemyPrefab1.transform.rotation) as GameObject;
 			lastEnemy.GetComponent<EnemyController1>().Referrer(this, player);
 			
 			Vector3 targetPos2 = new Vector3 (UnityEngine.Random.Range (rangeX.x, rangeX.y), lastEnemy.transform.localPosition.y + yDistance2, -2);
-			GameObject fish2StandCar = enemys[RandomEnemy()];
-			lastEnemy = Instantiate (fish2StandCar, targetPos2, fish2StandCar.transform.rotation) as GameObject;
+			GameObject enemyPrefab2 = enemys[RandomEnemy()];
+			lastEnemy = Instantiate (enemyPrefab2, targetPos2, enemyPrefab2.transform.rotation) as GameObject;
 			lastEnemy.GetComponent<EnemyController1>().Referrer(this, player);
 		}
 	}
