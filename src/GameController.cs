@@ -767,8 +767,8 @@ public class GameController : MonoBehaviour
 		if (x >= 1.08f)
 			return new Vector3(UnityEngine.Random.Range (-1.42f, -0.8f), -0.65f, 1.52f);
 
-		int newer = UnityEngine.Random.Range (0, 2);
-		return new Vector3((newer == 0 ? 1 : -1)*UnityEngine.Random.Range (0.8f, 1.42f), -0.65f, 1.52f);
+		int randomNum = UnityEngine.Random.Range (0, 2);
+		return new Vector3((randomNum == 0 ? 1 : -1)*UnityEngine.Random.Range (0.8f, 1.42f), -0.65f, 1.52f);
 	}
 
 	public Vector3 DistanceAndRange(float x)
