@@ -349,8 +349,8 @@ public class GameController : MonoBehaviour
 			GameParams.supermanHasFly = false;
 		}
 
-		float st = GameParams.MINI_CAR_START_Y + GameParams.MINI_DELTA * GameParams.S;
-		miniCar.transform.localPosition = new Vector3 (miniCar.transform.localPosition.x, st, miniCar.transform.localPosition.z);
+		float miniCarY = GameParams.MINI_CAR_START_Y + GameParams.MINI_DELTA * GameParams.S;
+		miniCar.transform.localPosition = new Vector3 (miniCar.transform.localPosition.x, miniCarY, miniCar.transform.localPosition.z);
 
 		// The bonus fires once per stage, when 80% of the stage distance is covered without a
 		// crash. It gives 1000 points.
