@@ -369,12 +369,12 @@ public class GameController : MonoBehaviour
 
 		float startTime = Time.time;
 		float startY = -4.25f;
-		float distanceTarget = 5.17f;
+		float endY = 5.17f;
 		while (Time.time < startTime + overTime)
 		{
 			// Moves from y -4.25 to 5.17 over overTime seconds of scaled time. With overTime 2,
 			// after 1 second y is 0.46.
-			float newY = Mathf.Lerp(startY, distanceTarget, (Time.time - startTime) / overTime);
+			float newY = Mathf.Lerp(startY, endY, (Time.time - startTime) / overTime);
 			superman.transform.localPosition = new Vector3(superman.transform.localPosition.x, newY, superman.transform.localPosition.z);
 			yield return null;
 		}
