@@ -798,8 +798,7 @@ public class HomeController : MonoBehaviour {
         /// already-initialized SDK each only log.
         /// </summary>
         private void InitVideoAds() {
-            string gameId = null;
-            gameId = androidGameId;
+            string gameId = androidGameId;
 
             if (String.IsNullOrEmpty(gameId))
                 Debug.LogError("Failed to initialize Unity Ads. Game ID is null or empty.");
