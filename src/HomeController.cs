@@ -75,8 +75,8 @@ public class HomeController : MonoBehaviour {
 		Vector3 rewardFbInvitePos;
 		Vector3 rewardClosePos;
 
-		static Color REWARD_ACTIVE_BT_COLOR = new Color (1, 0.79607844f, 0.26666668f);
-		static Color REWARD_DEACTIVE_BT_COLOR = new Color (0.27058825f, 0.27058825f, 0.27058825f);
+		static Color REWARD_ACTIVE_BT_COLOR = new Color (1, 203.0f / 255, 68.0f / 255);
+		static Color REWARD_DEACTIVE_BT_COLOR = new Color (69.0f / 255, 69.0f / 255, 69.0f / 255);
 
 		void Awake () {
 				GameParams.GetSaveData ();
