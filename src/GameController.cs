@@ -486,7 +486,7 @@ public class GameController : MonoBehaviour
 			{
 				// Within a stage the same two pieces leapfrog: the head moves above the tail and
 				// the pair swaps roles.
-				maphead.gameObject.transform.localPosition = new Vector3 (maphead.transform.localPosition.x, maptail.transform.localPosition.y+GameParams.Y_DISTANCE, maphead.transform.localPosition.z);
+				maphead.transform.localPosition = new Vector3 (maphead.transform.localPosition.x, maptail.transform.localPosition.y+GameParams.Y_DISTANCE, maphead.transform.localPosition.z);
 				SwapHeadTail ();
 			}
 		}
@@ -572,8 +572,7 @@ public class GameController : MonoBehaviour
 
 	private void SwapHeadTail()
 	{
-		GameObject temp;
-		temp = maphead;
+		GameObject temp = maphead;
 		maphead = maptail;
 		maptail = temp;
 	}
