@@ -1033,7 +1033,7 @@ public class GameController : MonoBehaviour
 		noticeObj.SetActive (true);
 	}
 
-	#region Faceboook
+	#region Facebook
 
 	private void CallFBInit()
 	{
